@@ -1,0 +1,32 @@
+using Autodesk.GeometryPrimitives.Dynamo.JSON;
+using Newtonsoft.Json.Linq;
+
+namespace Autodesk.GeometryPrimitives.Dynamo.Design
+{
+    /// <summary>
+    /// Represents a list of BReps.
+    /// </summary>
+    public class BRepArray : GeometryArray<BRep>
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Empty Constructor.
+        /// </summary>
+        public BRepArray() { }
+
+        /// <summary>
+        /// This constructor instantiates a new BRepArray.
+        /// </summary>
+        /// <param name="jsonToken">JToken with JSON string</param>
+        /// <param name="propName">Property name to use for geometry list.</param>
+        public BRepArray(JToken jsonToken, string propName) : base(jsonToken, propName) { }
+
+        #endregion
+
+        /// <summary>
+        /// Property name to use when converting list to JSON.
+        /// </summary>
+        public static string PropertyName => TypeIds.ArrayType("autodesk.design:geometry.brep-1.0.0");
+    }
+}

@@ -1,0 +1,77 @@
+using Autodesk.GeometryPrimitives.Dynamo.Geometry;
+using Autodesk.GeometryPrimitives.Dynamo.JSON;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Linq;
+
+namespace Autodesk.GeometryPrimitives.Dynamo.Design
+{
+    /// <summary>
+    /// Represents a set of Geometry.Curves.
+    /// </summary>
+    public class CurveSet : ObjectSet<Curve>
+    {
+        #region Constructors
+
+        /// <summary>
+        /// This is an empty constructor for serialization.
+        /// </summary>
+        public CurveSet() { }
+
+        /// <summary>
+        /// This constructor instantiates a new CurveSet from given string.
+        /// </summary>
+        /// <param name="json">JSON string to parse</param>
+        public CurveSet(string json) { Parse(json); }
+
+        /// <summary>
+        /// This constructor instantiates a new CurveSet from given string.
+        /// </summary>
+        /// <param name="jsonObj">JObject with JSON string to parse.</param>
+        public CurveSet(JObject jsonObj) { Parse(jsonObj); }
+
+        #endregion
+
+        #region Public properites
+
+        /// <inheritdoc />
+        public override string TypeId => "autodesk.design:geometry.curveset-1.0.0";
+
+        #endregion
+
+        #region JSON methods
+
+        internal override void ParseChangeSetJSON(JToken jsonToken)
+        {
+            try
+            {
+                Items.Clear();
+                var itemArray = jsonToken["geometry"].FromArrayObject("curves", "autodesk.geometry.curve:curve-1.0.0");
+
+                foreach (var item in itemArray)
+                {
+                    Items.Add(ObjectFactory.FromObjectTypeId<Curve>(item));
+                }
+            }
+            catch (Exception e)
+            {
+                throw new JSONParseException("Error parsing curve set JSON.", e);
+            }
+        }
+
+        internal override JObject ToChangeSetJSON(bool includeTypeId = false)
+        {
+            var curvesArray = new JArray();
+            Items.ForEach(crv => { curvesArray.Add(crv.ToChangeSetJSON(true)); });
+
+            var jsonObj = new JObject
+            {
+                ["geometry"] = curvesArray.ToArrayObject("curves", "autodesk.geometry.curve:curve-1.0.0")
+            };
+
+            return jsonObj.ConditionallyType(TypeId, includeTypeId);
+        }
+
+        #endregion
+    }
+}
