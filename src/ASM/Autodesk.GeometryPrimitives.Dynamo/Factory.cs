@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Autodesk.GeometryPrimitives.Dynamo.Components;
 using Autodesk.GeometryPrimitives.Dynamo.Design;
 using Autodesk.GeometryPrimitives.Dynamo.Geometry;
 using Autodesk.GeometryPrimitives.Dynamo.Math;

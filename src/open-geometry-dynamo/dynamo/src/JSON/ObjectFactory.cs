@@ -88,6 +88,16 @@ namespace Autodesk.GeometryPrimitives.Dynamo.JSON
         /// <summary>
         /// Construct an instance of a type derived from <see cref="Base"/> from JSON.
         /// </summary>
+        /// <param name="jsonObj">JSON object to be parsed.</param>
+        /// <param name="typeid">Type ID of derived type from <see cref="TypeIds"/>.</param>
+        /// <returns>The <typeparamref name="T"/> constructed from the JSON.</returns>
+        public static T FromTypeId<T>(this JObject jsonObj, string typeid) where T : Base =>
+            (BaseFromTypeId(jsonObj, typeid) as T) ??
+            throw new JSONParseException($"Object is not a \"{typeof(T).Name}\"");
+
+        /// <summary>
+        /// Construct an instance of a type derived from <see cref="Base"/> from JSON.
+        /// </summary>
         /// <param name="jsonToken">JSON object to be parsed.</param>
         /// <returns>The <see cref="Base"/> constructed from the JSON.</returns>
         public static Base BaseFromObjectTypeId(this JToken jsonToken)
