@@ -116,6 +116,57 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         #region Private Abstract Methods
 
         ///<summary>
+        /// Parse Change Set JSON.
+        ///</summary>
+        ///<param name="jsonToken">JSON token collecion</param>
+        internal override void ParseChangeSetJSON(JToken jsonToken) {
+            try {
+                base.ParseChangeSetJSON(jsonToken[TypeIds.ParamRange]);
+                this.UDegree = (int)jsonToken[TypeIds.Uint32]["uDegree"];
+                this.VDegree = (int)jsonToken[TypeIds.Uint32]["vDegree"];
+                this.UKnots = jsonToken.FromArrayObject("uKnots").Select(v => (double)v).ToList();
+                this.VKnots = jsonToken.FromArrayObject("vKnots").Select(v => (double)v).ToList();
+                this.ControlPoints.Clear();
+                JArray jsonArray = jsonToken.FromArrayObject("controlPoints");
+                for (int i = 0; i < jsonArray.Count - 2; i += 3) {
+                    this.ControlPoints.Add(new Point3d((double)jsonArray[i], (double)jsonArray[i + 1], (double)jsonArray[i + 2]));
+                }
+                this.Weights.Clear();
+                if (jsonToken[TypeIds.ArrayType(TypeIds.Float64)]["weights"] != null) {
+                    this.Weights = jsonToken.FromArrayObject("weights").Select(v => (double)v).ToList();
+                }
+                this.userURange = !IsDefaultURange;
+                this.userVRange = !IsDefaultVRange;
+            }
+            catch (Exception ex) {
+                //Unexpected and required data missing
+                throw new JSONParseException("Error parsing B-spline surface JSON.", ex);
+            }
+        }
+
+        ///<summary>
+        ///To Change Set JSON.
+        ///</summary>
+        internal override JObject ToChangeSetJSON(bool includeTypeId = false) {
+            JArray controlPointsArray = new JArray(this.ControlPoints.SelectMany(p => new[] { p.X, p.Y, p.Z }));
+            JObject arrays = new JObject {
+                ["uKnots"] = new JArray(this.UKnots).ToHFDMArray(),
+                ["vKnots"] = new JArray(this.VKnots).ToHFDMArray(),
+                ["controlPoints"] = controlPointsArray.ToHFDMArray()
+            };
+            if (this.Weights.Count > 0) {
+                arrays["weights"] = new JArray(this.Weights).ToHFDMArray();
+            }
+
+            JObject jsonToken = new JObject {
+                [TypeIds.ParamRange] = base.ToChangeSetJSON(),
+                [TypeIds.Uint32] = new JObject { ["uDegree"] = this.UDegree, ["vDegree"] = this.VDegree },
+                [TypeIds.ArrayType(TypeIds.Float64)] = arrays
+            };
+            return jsonToken.ConditionallyType(TypeId, includeTypeId);
+        }
+
+        ///<summary>
         /// Parse APS Data JSON.
         ///</summary>
         ///<param name="jsonToken">JSON token collecion</param>

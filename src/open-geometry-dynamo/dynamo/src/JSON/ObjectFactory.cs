@@ -48,6 +48,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.JSON
             { TypeIds.BinaryReferenceComponent, jsonObj => new BinaryReferenceComponent(jsonObj) },
             { TypeIds.BoundingBox3d, jsonObj => new BoundingBox3d(jsonObj) },
             { TypeIds.BRep, jsonObj => new BRep(jsonObj) },
+            { TypeIds.BSurface, jsonObj => new BSurface(jsonObj) },
             { TypeIds.Circle, jsonObj => new Circle(jsonObj) },
             { TypeIds.CompositeCurve, jsonObj => new CompositeCurve(jsonObj) },
             { TypeIds.CurveSet, jsonObj => new CurveSet(jsonObj) },
