@@ -79,8 +79,16 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
             try {
                 base.ParseAPSJSON(jsonToken);
                 Curves.Clear();
-                foreach (JToken item in (JArray)jsonToken["curves"]) {
-                    Curves.Add(ObjectFactory.FromObjectTypeId<Curve>(item));
+                // ObjectFactory parses in the default format: make it APS for the curves.
+                var format = ObjectFactory.DefaultJSONFormatSpec;
+                ObjectFactory.DefaultJSONFormatSpec = ObjectFactory.JSONFormatSpecification.APSJSON;
+                try {
+                    foreach (JToken item in (JArray)jsonToken["curves"]) {
+                        Curves.Add(ObjectFactory.FromObjectTypeId<Curve>(item));
+                    }
+                }
+                finally {
+                    ObjectFactory.DefaultJSONFormatSpec = format;
                 }
             }
             catch (Exception ex) {
