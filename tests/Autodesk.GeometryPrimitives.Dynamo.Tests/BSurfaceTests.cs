@@ -39,5 +39,30 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Tests
             var component = new GeometryComponent(surface);
             Assert.Equal(component, new GeometryComponent(component.ToString()));
         }
+
+        [Fact]
+        public void RangesFollowKnotsUntilSetAndValidationChecksKnots()
+        {
+            var surface = Bilinear();
+            surface.VKnots = new List<double> { 0, 0, 3, 3 };
+            Assert.Equal(new ParamRange(ParamRange.RangeType.Finite, 0, 1), surface.URange);
+            Assert.Equal(3, surface.VRange.High);
+
+            surface.URange = new ParamRange(ParamRange.RangeType.Finite, 0.25, 0.75);
+            surface.UKnots = new List<double> { 0, 0, 2, 2 };
+            Assert.Equal(0.75, surface.URange.High);
+            surface.VRange = new ParamRange(ParamRange.RangeType.Finite, 0, 0.5);
+            Assert.Equal(surface, new BSurface(surface.ToString()));
+
+            void Refused(List<double> uKnots, List<double> vKnots) => Assert.Throws<ValidateGeometryException>(
+                () => { var bad = Bilinear(); bad.UKnots = uKnots; bad.VKnots = vKnots; bad.Validate(); });
+            var good = new List<double> { 0, 0, 1, 1 };
+            Refused(new List<double> { 0, 0, 1, 0.5, 1 }, good);
+            Refused(good, new List<double> { 0, 1, 0.5, 1 });
+            Refused(new List<double> { 0, 0.5, 1, 1 }, good);
+            Refused(good, new List<double> { 0, 0.5, 1, 1 });
+            Refused(new List<double> { 0, 0, 0.5, 1 }, good);
+            Refused(good, new List<double> { 0, 0, 0.5, 1 });
+        }
     }
 }
