@@ -67,7 +67,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         internal override void ParseChangeSetJSON(JToken jsonToken) {
             try {
                 base.ParseChangeSetJSON(jsonToken[TypeIds.ParamRange]);
-                ParsePoints(jsonToken.FromArrayObject("points"));
+                Points = jsonToken.FromArrayObject("points").ToPoints();
             }
             catch (Exception ex) {
                 //Unexpected and required data missing
@@ -82,7 +82,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         internal override void ParseAPSJSON(JToken jsonToken) {
             try {
                 base.ParseAPSJSON(jsonToken);
-                ParsePoints((JArray)jsonToken["points"]);
+                Points = ((JArray)jsonToken["points"]).ToPoints();
             }
             catch (Exception ex) {
                 //Unexpected and required data missing
@@ -96,7 +96,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         override internal JObject ToChangeSetJSON(bool includeTypeId = false) {
             JObject jsonToken = new JObject() {
                 [TypeIds.ParamRange] = base.ToChangeSetJSON(),
-                [TypeIds.ArrayType(TypeIds.Float64)] = PointsArray().ToHFDMArray("points"),
+                [TypeIds.ArrayType(TypeIds.Float64)] = Points.ToFlatArray().ToHFDMArray("points"),
             };
             return jsonToken.ConditionallyType(TypeId, includeTypeId);
         }
@@ -106,19 +106,8 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///</summary>
         override internal JObject ToAPSJSON(bool includeTypeId = false) {
             JObject jsonToken = base.ToAPSJSON();
-            jsonToken["points"] = PointsArray();
+            jsonToken["points"] = Points.ToFlatArray();
             return jsonToken.ConditionallyType(TypeId, includeTypeId);
-        }
-
-        private void ParsePoints(JArray array) {
-            Points.Clear();
-            for (int i = 0; i < array.Count - 2; i += 3) {
-                Points.Add(new Point3d((double)array[i], (double)array[i + 1], (double)array[i + 2]));
-            }
-        }
-
-        private JArray PointsArray() {
-            return new JArray(Points.SelectMany(p => new[] { p.X, p.Y, p.Z }));
         }
 
         #endregion

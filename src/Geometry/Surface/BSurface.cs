@@ -126,11 +126,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 this.VDegree = (int)jsonToken[TypeIds.Uint32]["vDegree"];
                 this.UKnots = jsonToken.FromArrayObject("uKnots").Select(v => (double)v).ToList();
                 this.VKnots = jsonToken.FromArrayObject("vKnots").Select(v => (double)v).ToList();
-                this.ControlPoints.Clear();
-                JArray jsonArray = jsonToken.FromArrayObject("controlPoints");
-                for (int i = 0; i < jsonArray.Count - 2; i += 3) {
-                    this.ControlPoints.Add(new Point3d((double)jsonArray[i], (double)jsonArray[i + 1], (double)jsonArray[i + 2]));
-                }
+                this.ControlPoints = jsonToken.FromArrayObject("controlPoints").ToPoints();
                 this.Weights.Clear();
                 if (jsonToken[TypeIds.ArrayType(TypeIds.Float64)]["weights"] != null) {
                     this.Weights = jsonToken.FromArrayObject("weights").Select(v => (double)v).ToList();
@@ -148,11 +144,10 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///To Change Set JSON.
         ///</summary>
         internal override JObject ToChangeSetJSON(bool includeTypeId = false) {
-            JArray controlPointsArray = new JArray(this.ControlPoints.SelectMany(p => new[] { p.X, p.Y, p.Z }));
             JObject arrays = new JObject {
                 ["uKnots"] = new JArray(this.UKnots).ToHFDMArray(),
                 ["vKnots"] = new JArray(this.VKnots).ToHFDMArray(),
-                ["controlPoints"] = controlPointsArray.ToHFDMArray()
+                ["controlPoints"] = this.ControlPoints.ToFlatArray().ToHFDMArray()
             };
             if (this.Weights.Count > 0) {
                 arrays["weights"] = new JArray(this.Weights).ToHFDMArray();

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.GeometryPrimitives.Dynamo.Math;
 using Newtonsoft.Json.Linq;
 
 namespace Autodesk.GeometryPrimitives.Dynamo.JSON
@@ -75,6 +78,25 @@ namespace Autodesk.GeometryPrimitives.Dynamo.JSON
         public static JArray FromArrayObject(this JToken jsonToken, string propName, string typeId = TypeIds.Float64)
         {
             return jsonToken[TypeIds.ArrayType(typeId)].FromHFDMArray(propName);
+        }
+
+        /// <summary>
+        /// Reads points from a flat array of x, y, z values.
+        /// </summary>
+        internal static List<Point3d> ToPoints(this JArray array)
+        {
+            var points = new List<Point3d>();
+            for (int i = 0; i < array.Count - 2; i += 3)
+                points.Add(new Point3d((double)array[i], (double)array[i + 1], (double)array[i + 2]));
+            return points;
+        }
+
+        /// <summary>
+        /// Writes points as a flat array of x, y, z values.
+        /// </summary>
+        internal static JArray ToFlatArray(this IEnumerable<Point3d> points)
+        {
+            return new JArray(points.SelectMany(p => new[] { p.X, p.Y, p.Z }));
         }
     }
 }
