@@ -63,6 +63,9 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Tests
             Refused(good, new List<double> { 0, 0.5, 1, 1 });
             Refused(new List<double> { 0, 0, 0.5, 1 }, good);
             Refused(good, new List<double> { 0, 0, 0.5, 1 });
+            Refused(new List<double> { 0 }, good);
+            Refused(good, new List<double> { 0 });
+            Assert.Throws<ValidateGeometryException>(() => new BSurface().Validate());
         }
     }
 }

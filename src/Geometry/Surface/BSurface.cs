@@ -342,6 +342,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
 
             int degreeUp = UDegree + 1;
             int degreeVp = VDegree + 1;
+            if(UKnots.Count < degreeUp) {
+                throw new ValidateGeometryException("BSurface must have at least (u Degree + 1) u knot values.");
+            }
+            if(VKnots.Count < degreeVp) {
+                throw new ValidateGeometryException("BSurface must have at least (v Degree + 1) v knot values.");
+            }
 
             //Check U end knots
             var subSetUFirst = UKnots.GetRange(0, degreeUp);
