@@ -69,9 +69,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
 
             if (Count != other.Count) return false;
 
+            var unmatched = new List<T>(other);
             foreach (var item in this)
             {
-                if (other.Find(it => it.Equals(item)) == null) return false;
+                var index = unmatched.FindIndex(it => it.Equals(item));
+                if (index == -1) return false;
+                unmatched.RemoveAt(index);
             }
 
             return true;

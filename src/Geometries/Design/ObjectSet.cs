@@ -31,9 +31,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
 
             if (Items.Count != other.Items.Count) return false;
 
+            var unmatched = new List<T>(other.Items);
             foreach (var item in Items)
             {
-                if (other.Items.Find(it => it.Equals(item)) == null) return false;
+                var index = unmatched.FindIndex(it => it.Equals(item));
+                if (index == -1) return false;
+                unmatched.RemoveAt(index);
             }
 
             return true;
