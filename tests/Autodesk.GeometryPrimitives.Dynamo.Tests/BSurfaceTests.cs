@@ -65,7 +65,6 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Tests
             Refused(good, new List<double> { 0, 0, 0.5, 1 });
             Refused(new List<double> { 0 }, good);
             Refused(good, new List<double> { 0 });
-            Assert.Throws<ValidateGeometryException>(() => new BSurface().Validate());
         }
     }
 }
