@@ -2,79 +2,145 @@ using Autodesk.GeometryPrimitives.Dynamo.JSON;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using static Autodesk.GeometryPrimitives.Dynamo.JSON.ObjectFactory;
 
 namespace Autodesk.GeometryPrimitives.Dynamo.Components
 {
     /// <summary>
-    /// Base class for geometry related objects containing business logic and not geometry data.
+    /// Abstract class for all promd objects. It defines the public methods used in 
+    /// Serialize/Deserialize actions and all comparison actions.
     /// </summary>
-    public class BaseComponent : Base
+    public abstract class Base
     {
-        #region Public properties
+        #region Public Properties
+
+        public const double LengthTolerance = 1e-6;
+        public const double AngularTolerance = 1e-10;
+        public const double MachineTolerance = 1e-11;
 
         /// <summary>
-        /// This optionally stores a string id to correspond this object to its source.
+        /// Object full type information, and version. It has the format of
+        /// "[Namespace]:Type-[Major].[Minor].[Revision]".
         /// </summary>
-        public string SourceId { get; set; } = string.Empty;
-
-        /// <summary>
-        /// This optionally stores a string with name for the object like a geometry or reference.
-        /// </summary>
-        public string Name { get; set; } = string.Empty;
-
-        public string Revision { get; set; } = string.Empty;
+        public abstract string TypeId { get; }
 
         #endregion
 
-        #region Constructors
+        #region Internal methods
 
-        /// <summary>
-        /// Empty constructor for serialization.
-        /// </summary>
-        public BaseComponent() { }
-        public BaseComponent(string json) { Parse(json); }
-        public BaseComponent(JToken jsonToken) { Parse(jsonToken); }
+        internal abstract void ParseChangeSetJSON(JToken jsonToken);
 
-        #endregion
-
-        #region Public properites
-
-        public override string TypeId => "autodesk.design:components.base-1.0.0";
-
-        #endregion
-
-        #region JSON methods
-
-        internal override void ParseChangeSetJSON(JToken jsonToken)
+        internal virtual void ParseAPSJSON(JToken jsonToken)
         {
-            try
+            throw new NotSupportedException("APS JSON format is not supported for \"" + GetType().Name + "\".");
+        }
+
+        internal abstract JObject ToChangeSetJSON(bool includeTypeId = false);
+
+        internal virtual JObject ToAPSJSON(bool includeTypeId = false)
+        {
+            throw new NotSupportedException("APS JSON format is not supported for \"" + GetType().Name + "\".");
+        }
+        
+        #endregion
+
+        #region Public static properties & methods
+
+        /// <summary>
+        /// Compare a value to zero using a tolerance value.
+        /// </summary>
+        /// <param name="value">A value.</param>
+        /// <param name="tolerance">Tolerance value.</param>
+        public static bool IsEssentiallyZero(double value, double tolerance = MachineTolerance)
+        {
+            return System.Math.Abs(value) <= tolerance;
+        }
+
+        /// <summary>
+        /// Compare two values using a tolerance value.
+        /// </summary>
+        /// <param name="left">First value to compare.</param>
+        /// <param name="right">Second value to compare.</param>
+        /// <param name="tolerance">Tolerance value.</param>
+        public static bool AreEssentiallyEqual(double left, double right, double tolerance = MachineTolerance)
+        {
+            return System.Math.Abs(left - right) <= tolerance;
+        }
+
+        #endregion
+
+        #region Public methods
+
+        /// <summary>
+        /// This methods parses a provided jsonToken to the current object.
+        /// </summary>
+        /// <param name="jsonToken">JToken with JSON string</param>
+        public virtual void Parse(JToken jsonToken)
+        {
+            Parse(jsonToken, DefaultJSONFormatSpec);
+        }
+
+        public virtual void Parse(JToken jsonToken, JSONFormatSpecification version)
+        {
+            switch (version)
             {
-                SourceId = (string)jsonToken["objectInfo"]["String"]["sourceId"];
-                Name = (string)jsonToken["objectInfo"]["String"]["name"];
-                Revision = (string)jsonToken["objectInfo"]["String"]["revision"];
-            }
-            catch (Exception e)
-            {
-                throw new JSONParseException("Error parsing \"" + GetType().Name + "\" JSON.", e);
+                case JSONFormatSpecification.APSJSON:
+                    ParseAPSJSON(jsonToken);
+                    break;
+                case JSONFormatSpecification.ChangeSet:
+                default:
+                    ParseChangeSetJSON(jsonToken);
+                    break;
             }
         }
 
-        internal override JObject ToChangeSetJSON(bool includeTypeId = false)
+        /// <summary>
+        /// This method parses a provided JSON string to the current object.
+        /// </summary>
+        /// <param name="json">JSON string to parse</param>
+        public virtual void Parse(string json)
         {
-            var jsonObj = new JObject
+            JObject jsonToken;
+            try
             {
-                ["objectInfo"] = new JObject
-                {
-                    ["String"] = new JObject
-                    {
-                        ["sourceId"] = SourceId,
-                        ["name"] = Name,
-                        ["revision"] = Revision
-                    }
-                }
-            };
+                jsonToken = JObject.Parse(json);
+            }
+            catch (Exception e)
+            {
+                throw new JSONParseException("Error parsing JSON string for \"" + GetType().Name + "\"", e);
+            }
+            Parse(jsonToken);
+        }
 
-            return jsonObj.ConditionallyType(TypeId, includeTypeId);
+        public virtual JObject ToJSON(bool includeTypeId = false)
+        {
+            return ToJSON(DefaultJSONFormatSpec, includeTypeId);
+        }
+
+        public JObject ToJSON(JSONFormatSpecification version, bool includeTypeId = false)
+        {
+            switch (version)
+            {
+                case JSONFormatSpecification.APSJSON:
+                    return ToAPSJSON(includeTypeId);
+                case JSONFormatSpecification.ChangeSet:
+                default:
+                    return ToChangeSetJSON(includeTypeId);
+            }
+        }
+        
+        /// <summary>
+        /// This method serializes and returns the current object to a string.
+        /// </summary>
+        /// <returns>String containing JSON</returns>
+        public override string ToString()
+        {
+            return ToString(false);
+        }
+
+        public string ToString(bool includeTypeId)
+        {
+            return JsonConvert.SerializeObject(ToJSON(includeTypeId), Formatting.Indented);
         }
 
         #endregion
