@@ -39,7 +39,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
 
         #region Public properites
 
-        public override string TypeId => "autodesk.design:components.base-1.0.0";
+        public override string TypeId => TypeIds.BaseComponent;
 
         #endregion
 
@@ -49,9 +49,9 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
         {
             try
             {
-                SourceId = (string)jsonToken["objectInfo"]["String"]["sourceId"];
-                Name = (string)jsonToken["objectInfo"]["String"]["name"];
-                Revision = (string)jsonToken["objectInfo"]["String"]["revision"];
+                SourceId = (string)jsonToken["objectInfo"][TypeIds.String]["sourceId"];
+                Name = (string)jsonToken["objectInfo"][TypeIds.String]["name"];
+                Revision = (string)jsonToken["objectInfo"][TypeIds.String]["revision"];
             }
             catch (Exception e)
             {
@@ -65,7 +65,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
             {
                 ["objectInfo"] = new JObject
                 {
-                    ["String"] = new JObject
+                    [TypeIds.String] = new JObject
                     {
                         ["sourceId"] = SourceId,
                         ["name"] = Name,

@@ -16,6 +16,6 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         public BRep(string json) : base(json) { }
         public BRep(JToken jsonToken) : base(jsonToken) { }
 
-        public override string TypeId => "autodesk.design:geometry.brep-1.0.0";
+        public override string TypeId => TypeIds.BRep;
     }
 }

@@ -42,9 +42,9 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
             try
             {
                 var jObj = (JObject)jsonToken;
-                if (jObj.ContainsKey("autodesk.data:binary.reference.component-1.0.0"))
+                if (jObj.ContainsKey(TypeIds.BinaryReferenceComponent))
                 {
-                    ReferenceComp.ParseChangeSetJSON(jObj["autodesk.data:binary.reference.component-1.0.0"]);
+                    ReferenceComp.ParseChangeSetJSON(jObj[TypeIds.BinaryReferenceComponent]);
                 }
             }
             catch (Exception e)
@@ -60,7 +60,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
             {
                 jsonObj = new JObject
                 {
-                    ["autodesk.data:binary.reference.component-1.0.0"] = ReferenceComp.ToChangeSetJSON()
+                    [TypeIds.BinaryReferenceComponent] = ReferenceComp.ToChangeSetJSON()
                 };
             }
             else

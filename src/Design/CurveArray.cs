@@ -24,6 +24,6 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         /// <summary>
         /// Property name to use when converting list to JSON.
         /// </summary>
-        public static string PropertyName => TypeIds.ArrayType("autodesk.geometry.curve:curve-1.0.0");
+        public static string PropertyName => TypeIds.ArrayType(TypeIds.Curve);
     }
 }

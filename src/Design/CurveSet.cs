@@ -35,7 +35,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         #region Public properites
 
         /// <inheritdoc />
-        public override string TypeId => "autodesk.design:geometry.curveset-1.0.0";
+        public override string TypeId => TypeIds.CurveSet;
 
         #endregion
 
@@ -46,7 +46,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
             try
             {
                 Items.Clear();
-                var itemArray = jsonToken["geometry"].FromArrayObject("curves", "autodesk.geometry.curve:curve-1.0.0");
+                var itemArray = jsonToken["geometry"].FromArrayObject("curves", TypeIds.Curve);
 
                 foreach (var item in itemArray)
                 {
@@ -66,7 +66,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
 
             var jsonObj = new JObject
             {
-                ["geometry"] = curvesArray.ToArrayObject("curves", "autodesk.geometry.curve:curve-1.0.0")
+                ["geometry"] = curvesArray.ToArrayObject("curves", TypeIds.Curve)
             };
 
             return jsonObj.ConditionallyType(TypeId, includeTypeId);

@@ -56,7 +56,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         public Point Geometry { get => _geometry; set => _geometry = value ?? new Point(); }
 
         /// <inheritdoc />
-        public override string TypeId => "autodesk.design:geometry.point-1.0.0";
+        public override string TypeId => TypeIds.DesignPoint;
 
         #endregion
 
@@ -66,7 +66,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         {
             try
             {
-                Geometry.ParseChangeSetJSON(jsonToken["geometry"]["autodesk.geometry:point-1.0.0"]["position"]);
+                Geometry.ParseChangeSetJSON(jsonToken["geometry"][TypeIds.Point]["position"]);
             }
             catch (Exception e)
             {
@@ -80,7 +80,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
             {
                 ["geometry"] = new JObject
                 {
-                    ["autodesk.geometry:point-1.0.0"] = new JObject
+                    [TypeIds.Point] = new JObject
                     {
                         ["position"] = Geometry.ToChangeSetJSON()
                     }

@@ -69,7 +69,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         public MeshArray Meshes { get => _meshes; set => _meshes = value ?? new MeshArray(); }
 
         /// <inheritdoc />
-        public override string TypeId => "autodesk.design:geometry.geometrycontainer-1.0.0";
+        public override string TypeId => TypeIds.GeometryContainer;
 
         #endregion
 

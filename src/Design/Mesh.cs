@@ -15,6 +15,6 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         public Mesh(string json) : base(json) { }
         public Mesh(JToken jsonToken) : base(jsonToken) { }
 
-        public override string TypeId => "autodesk.design:geometry.tritonmesh-1.0.0";
+        public override string TypeId => TypeIds.Mesh;
     }
 }

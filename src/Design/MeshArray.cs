@@ -27,6 +27,6 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         /// <summary>
         /// Property name to use when converting list to JSON.
         /// </summary>
-        public static string PropertyName => TypeIds.ArrayType("autodesk.design:geometry.tritonmesh-1.0.0");
+        public static string PropertyName => TypeIds.ArrayType(TypeIds.Mesh);
     }
 }

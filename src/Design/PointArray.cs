@@ -28,6 +28,6 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
         /// <summary>
         /// Property name to use when converting list to JSON.
         /// </summary>
-        public static string PropertyName => TypeIds.ArrayType("autodesk.geometry:point-1.0.0");
+        public static string PropertyName => TypeIds.ArrayType(TypeIds.Point);
     }
 }

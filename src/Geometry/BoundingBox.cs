@@ -66,7 +66,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<summary>
         /// Type name - Metadata.
         ///</summary>
-        public override string TypeId => "autodesk.geometry:boundingbox3d-1.0.0";
+        public override string TypeId => TypeIds.BoundingBox3d;
 
         #endregion
 
@@ -78,8 +78,8 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<param name="jsonToken">JSON token collecion</param>
         override internal void ParseChangeSetJSON(JToken jsonToken) {
             try {
-                Min.ParseChangeSetJSON(jsonToken["autodesk.math:point3d-1.0.0"]["min"]);
-                Max.ParseChangeSetJSON(jsonToken["autodesk.math:point3d-1.0.0"]["max"]);
+                Min.ParseChangeSetJSON(jsonToken[TypeIds.Point3d]["min"]);
+                Max.ParseChangeSetJSON(jsonToken[TypeIds.Point3d]["max"]);
             }
             catch (Exception ex) {
                 //Unexpected and required data missing
@@ -107,7 +107,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///</summary>
         override internal JObject ToChangeSetJSON(bool includeTypeId = false) {
             JObject jsonToken = new JObject() {
-                ["autodesk.math:point3d-1.0.0"] = new JObject() {
+                [TypeIds.Point3d] = new JObject() {
                     ["min"] = Min.ToChangeSetJSON(),
                     ["max"] = Max.ToChangeSetJSON()
                 }

@@ -37,7 +37,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
         public bool IsEmpty => string.IsNullOrWhiteSpace(Id);
 
         /// <inheritdoc />
-        public override string TypeId => "autodesk.data:binary.reference.component-1.0.0";
+        public override string TypeId => TypeIds.BinaryReferenceComponent;
 
         #region JSON Methods
 
@@ -45,11 +45,11 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
         {
             try
             {
-                Id = (string)jsonToken["binary_reference"]["String"]["id"];
-                Revision = (string)jsonToken["binary_reference"]["String"]["revision"];
+                Id = (string)jsonToken["binary_reference"][TypeIds.String]["id"];
+                Revision = (string)jsonToken["binary_reference"][TypeIds.String]["revision"];
 
-                End = (int)jsonToken["binary_reference"]["Uint32"]["end"];
-                Start = (int)jsonToken["binary_reference"]["Uint32"]["start"];
+                End = (int)jsonToken["binary_reference"][TypeIds.Uint32]["end"];
+                Start = (int)jsonToken["binary_reference"][TypeIds.Uint32]["start"];
             }
             catch (Exception e)
             {
@@ -63,12 +63,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
             {
                 ["binary_reference"] = new JObject
                 {
-                    ["String"] = new JObject
+                    [TypeIds.String] = new JObject
                     {
                         ["id"] = Id ?? string.Empty,
                         ["revision"] = Revision ?? string.Empty
                     },
-                    ["Uint32"] = new JObject
+                    [TypeIds.Uint32] = new JObject
                     {
                         ["end"] = End,
                         ["start"] = Start

@@ -43,7 +43,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
         /// </summary>
         public Geometry.Geometry Geometry { get; set; }
         /// <inheritdoc />
-        public override string TypeId => "autodesk.design:components.geometry-1.0.0";
+        public override string TypeId => TypeIds.GeometryComponent;
 
         internal override void ParseChangeSetJSON(JToken jsonToken)
         {

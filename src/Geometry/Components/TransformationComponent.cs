@@ -43,13 +43,13 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
             Parse(jsonToken);
         }
         /// <inheritdoc />
-        public override string TypeId => "autodesk.design:components.transformation-1.0.0";
+        public override string TypeId => TypeIds.TransformationComponent;
 
         internal override void ParseChangeSetJSON(JToken jsonToken)
         {
             try
             {
-                Matrix.ParseChangeSetJSON(jsonToken["transformation"]["autodesk.math:matrix44d-1.0.0"]["matrixRepresentation"]);
+                Matrix.ParseChangeSetJSON(jsonToken["transformation"][TypeIds.Matrix3d]["matrixRepresentation"]);
             }
             catch (Exception e)
             {
@@ -62,7 +62,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
             {
                 ["transformation"] = new JObject
                 {
-                    ["autodesk.math:matrix44d-1.0.0"] = new JObject
+                    [TypeIds.Matrix3d] = new JObject
                     {
                         ["matrixRepresentation"] = Matrix.ToChangeSetJSON()
                     }

@@ -13,15 +13,15 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
         /// <summary>
         /// Gets defines the units used for the length parameter of the geometry.
         /// </summary>
-        public UnitSpec LengthUnit { get; } = new UnitSpec(){Units = "autodesk.unit.unit:centimeters-1.0.1"};
+        public UnitSpec LengthUnit { get; } = new UnitSpec(){Units = TypeIds.UnitCentimeters};
         /// <summary>
         /// Gets defines the units used for the length parameter of the geometry.
         /// </summary>
-        public UnitSpec DisplayLengthUnit { get; } = new UnitSpec(){Units = "autodesk.unit.unit:centimeters-1.0.1"};
+        public UnitSpec DisplayLengthUnit { get; } = new UnitSpec(){Units = TypeIds.UnitCentimeters};
         /// <summary>
         /// Gets defines the units used for the angle parameter of the geometry.
         /// </summary>
-        public UnitSpec DisplayAngleUnit { get; } = new UnitSpec(){Units = "autodesk.unit.unit:radians-1.0.0"};
+        public UnitSpec DisplayAngleUnit { get; } = new UnitSpec(){Units = TypeIds.UnitRadians};
         /// <summary>
         /// Initializes a new instance of the <see cref="UnitComponent"/> class.
         /// </summary>
@@ -66,7 +66,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Components
             Parse(jsonToken);
         }
         /// <inheritdoc />
-        public override string TypeId => "autodesk.design:components.unit-1.0.0";
+        public override string TypeId => TypeIds.UnitComponent;
 
         internal override void ParseChangeSetJSON(JToken jsonToken)
         {

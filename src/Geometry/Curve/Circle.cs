@@ -81,7 +81,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<summary>
         /// Type name - Metadata.
         ///</summary>
-        public override string TypeId => "autodesk.geometry.curve:circle-1.0.0";
+        public override string TypeId => TypeIds.Circle;
 
         #endregion
 
@@ -93,10 +93,10 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<param name="jsonToken">JSON token collecion</param>
         internal override void ParseChangeSetJSON(JToken jsonToken) {
             try {
-                base.ParseChangeSetJSON(jsonToken["autodesk.geometry:paramrange-1.0.0"]);
-                Center.ParseChangeSetJSON(jsonToken["autodesk.math:point3d-1.0.0"]["center"]);
-                Normal.ParseChangeSetJSON(jsonToken["autodesk.math:vector3d-1.0.0"]["normal"]);
-                Radius.ParseChangeSetJSON(jsonToken["autodesk.math:vector3d-1.0.0"]["radius"]);
+                base.ParseChangeSetJSON(jsonToken[TypeIds.ParamRange]);
+                Center.ParseChangeSetJSON(jsonToken[TypeIds.Point3d]["center"]);
+                Normal.ParseChangeSetJSON(jsonToken[TypeIds.Vector3d]["normal"]);
+                Radius.ParseChangeSetJSON(jsonToken[TypeIds.Vector3d]["radius"]);
             }
             catch (Exception ex) {
                 //Unexpected and required data missing
@@ -126,11 +126,11 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///</summary>
         override internal JObject ToChangeSetJSON(bool includeTypeId = false) {
             JObject jsonToken = new JObject() {
-                ["autodesk.geometry:paramrange-1.0.0"] = base.ToChangeSetJSON(),
-                ["autodesk.math:point3d-1.0.0"] = new JObject() {
+                [TypeIds.ParamRange] = base.ToChangeSetJSON(),
+                [TypeIds.Point3d] = new JObject() {
                     ["center"] = Center.ToChangeSetJSON(),
                 },
-                ["autodesk.math:vector3d-1.0.0"] = new JObject() {
+                [TypeIds.Vector3d] = new JObject() {
                     ["normal"] = Normal.ToChangeSetJSON(),
                     ["radius"] = Radius.ToChangeSetJSON(),
                 }

@@ -50,7 +50,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<summary>
         /// Type name - Metadata.
         ///</summary>
-        public override string TypeId => "autodesk.geometry.curve:compositecurve-1.0.0";
+        public override string TypeId => TypeIds.CompositeCurve;
 
         #endregion
 
@@ -62,7 +62,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<param name="jsonToken">JSON token collecion</param>
         internal override void ParseChangeSetJSON(JToken jsonToken) {
             try {
-                base.ParseChangeSetJSON(jsonToken["autodesk.geometry:paramrange-1.0.0"]);
+                base.ParseChangeSetJSON(jsonToken[TypeIds.ParamRange]);
                 Curves.Clear();
                 Curves = new CurveArray(jsonToken[CurveArray.PropertyName], "curves");
             } catch (Exception ex) {
@@ -102,7 +102,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///</summary>
         override internal JObject ToChangeSetJSON(bool includeTypeId = false) {
             JObject jsonToken = new JObject() {
-                ["autodesk.geometry:paramrange-1.0.0"] = base.ToChangeSetJSON(),
+                [TypeIds.ParamRange] = base.ToChangeSetJSON(),
                 [CurveArray.PropertyName] = Curves.ToHFDMArray("curves"),
             };
             return jsonToken.ConditionallyType(TypeId, includeTypeId);

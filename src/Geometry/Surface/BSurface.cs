@@ -109,7 +109,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
         ///<summary>
         /// Type name - Metadata.
         ///</summary>
-        public override string TypeId => "autodesk.geometry.curve:bsurface-1.0.0";
+        public override string TypeId => TypeIds.BSurface;
 
         #endregion
 
