@@ -27,7 +27,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo
         public static void Radius(this Circle circle, double radius)
         {
             /* Make sure the current radius is not (0, 0, 0). */
-            if (circle.Radius.IsNull(1e-06))
+            if (circle.Radius.IsNull(Base.LengthTolerance))
             {
                 /* Sets a default direction. */
                 circle.Radius = Vector3d.XAxis;
@@ -158,7 +158,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo
             }
 
             /* Make sure the MajorRadius vector is not (0, 0, 0). */
-            if (ellipse.MajorRadius.IsNull(1e-06))
+            if (ellipse.MajorRadius.IsNull(Base.LengthTolerance))
             {
                 ellipse.MajorRadius = Vector3d.XAxis;
             }
@@ -188,7 +188,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo
             }
 
             /* Make sure the MajorRadius vector is not (0, 0, 0). */
-            if (ellipse.MajorRadius.IsNull(1e-06))
+            if (ellipse.MajorRadius.IsNull(Base.LengthTolerance))
             {
                 ellipse.MajorRadius = Vector3d.XAxis;
             }
