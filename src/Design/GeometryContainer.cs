@@ -117,8 +117,8 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
             if (BReps.Count != 0) jsonObj[BRepArray.PropertyName] = BReps.ToHFDMArray("breps");
             if (Meshes.Count != 0) jsonObj[MeshArray.PropertyName] = Meshes.ToHFDMArray("polygonmeshes");
 
-            var outJsonOBj = new JObject { ["geometry"] = jsonObj };
-            return outJsonOBj.ConditionallyType(TypeId, includeTypeId);
+            var outJsonObj = new JObject { ["geometry"] = jsonObj };
+            return outJsonObj.ConditionallyType(TypeId, includeTypeId);
         }
 
         #endregion

@@ -241,12 +241,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
             foreach (var k in Knots)
                 knots.Add(k);
 
-            var contolPoints = new JArray();
+            var controlPoints = new JArray();
             foreach (var cp in ControlPoints)
             {
-                contolPoints.Add(cp.X);
-                contolPoints.Add(cp.Y);
-                contolPoints.Add(cp.Z);
+                controlPoints.Add(cp.X);
+                controlPoints.Add(cp.Y);
+                controlPoints.Add(cp.Z);
             }
 
             var weights = new JArray();
@@ -265,7 +265,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 [TypeIds.ArrayType(TypeIds.Float64)] = new JObject
                 {
                     ["knots"] = knots.ToHFDMArray(),
-                    ["controlPoints"] = contolPoints.ToHFDMArray()
+                    ["controlPoints"] = controlPoints.ToHFDMArray()
                 }
             };
             if (weights.Count > 0)
@@ -282,12 +282,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
             foreach (var k in Knots)
                 knots.Add(k);
 
-            var contolPoints = new JArray();
+            var controlPoints = new JArray();
             foreach (var cp in ControlPoints)
             {
-                contolPoints.Add(cp.X);
-                contolPoints.Add(cp.Y);
-                contolPoints.Add(cp.Z);
+                controlPoints.Add(cp.X);
+                controlPoints.Add(cp.Y);
+                controlPoints.Add(cp.Z);
             }
 
             var weights = new JArray();
@@ -297,7 +297,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
             var retval = base.ToAPSJSON();
             retval["degree"] = Degree;
             retval["knots"] = knots;
-            retval["controlPoints"] = contolPoints;
+            retval["controlPoints"] = controlPoints;
             if (weights.Count > 0)
             {
                 retval["weights"] = weights;

@@ -314,8 +314,8 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                     throw new ValidateGeometryException("vKnot value contains bad data.");
                 }
             }
-            foreach (Math.Point3d controPoint in this.ControlPoints) {
-                if (!controPoint.IsValid) {
+            foreach (Math.Point3d controlPoint in this.ControlPoints) {
+                if (!controlPoint.IsValid) {
                     throw new ValidateGeometryException("Control point value contains bad data.");
                 }
             }
@@ -340,30 +340,30 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 throw new ValidateGeometryException("BSurface v knot values must be non-decreasing.");
             }
 
-            int degreeUp = UDegree + 1;
-            int degreeVp = VDegree + 1;
-            if(UKnots.Count < degreeUp) {
+            int uDegreePlus1 = UDegree + 1;
+            int vDegreePlus1 = VDegree + 1;
+            if(UKnots.Count < uDegreePlus1) {
                 throw new ValidateGeometryException("BSurface must have at least (u Degree + 1) u knot values.");
             }
-            if(VKnots.Count < degreeVp) {
+            if(VKnots.Count < vDegreePlus1) {
                 throw new ValidateGeometryException("BSurface must have at least (v Degree + 1) v knot values.");
             }
 
             //Check U end knots
-            var subSetUFirst = UKnots.GetRange(0, degreeUp);
+            var subSetUFirst = UKnots.GetRange(0, uDegreePlus1);
             if(subSetUFirst.Any(v => Components.Base.AreEssentiallyEqual(v, subSetUFirst.First(), MachineTolerance) == false )) {
                 throw new ValidateGeometryException("First BSurface u knot value must be repeated (Degree + 1) times.");
             }
-            subSetUFirst = VKnots.GetRange(0, degreeVp);
-            if(subSetUFirst.Any(v => Components.Base.AreEssentiallyEqual(v, subSetUFirst.First(), MachineTolerance) == false)) {
+            var subSetVFirst = VKnots.GetRange(0, vDegreePlus1);
+            if(subSetVFirst.Any(v => Components.Base.AreEssentiallyEqual(v, subSetVFirst.First(), MachineTolerance) == false)) {
                 throw new ValidateGeometryException("First BSurface v knot value must be repeated (Degree + 1) times.");
             }
-            var subSetULast = UKnots.GetRange(UKnots.Count - degreeUp, degreeUp);
+            var subSetULast = UKnots.GetRange(UKnots.Count - uDegreePlus1, uDegreePlus1);
             if(subSetULast.Any(v => Components.Base.AreEssentiallyEqual(v, subSetULast.First(), MachineTolerance) == false)) {
                 throw new ValidateGeometryException("Last BSurface u knot value must be repeated (Degree + 1) times.");
             }
-            subSetULast = VKnots.GetRange(VKnots.Count - degreeVp, degreeVp);
-            if(subSetULast.Any(v => Components.Base.AreEssentiallyEqual(v, subSetULast.First(), MachineTolerance) == false)) {
+            var subSetVLast = VKnots.GetRange(VKnots.Count - vDegreePlus1, vDegreePlus1);
+            if(subSetVLast.Any(v => Components.Base.AreEssentiallyEqual(v, subSetVLast.First(), MachineTolerance) == false)) {
                 throw new ValidateGeometryException("Last BSurface v knot value must be repeated (Degree + 1) times.");
             }
 
