@@ -50,7 +50,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Design
             {
                 try
                 {
-                    Add((T)(ObjectFactory.BaseFromObjectTypeId(item)));
+                    Add((T)ObjectFactory.BaseFromObjectTypeId(item));
                 }
                 catch (JSONUnknownTypeException)
                 {

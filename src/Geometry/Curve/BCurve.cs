@@ -147,8 +147,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 JArray array = jsonToken.FromArrayObject("knots");
                 foreach (var v in array)
                 {
-                    var t = (double)v;
-                    Knots.Add(t);
+                    Knots.Add((double)v);
                 }
 
                 // get control points
@@ -170,8 +169,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                     array = jsonToken.FromArrayObject("weights");
                     foreach (var w in array)
                     {
-                        var v = (double)w;
-                        Weights.Add(v);
+                        Weights.Add((double)w);
                     }
                 }
 
@@ -198,8 +196,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 JArray array = (JArray)jsonToken["knots"];
                 foreach (var v in array)
                 {
-                    double t = (double)v;
-                    Knots.Add(t);
+                    Knots.Add((double)v);
                 }
 
                 // get control points
@@ -220,8 +217,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 {
                     foreach (var v in weights)
                     {
-                        double t = (double)v;
-                        Weights.Add(t);
+                        Weights.Add((double)v);
                     }
                 }
 

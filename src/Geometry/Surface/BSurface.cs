@@ -173,14 +173,12 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 this.UKnots.Clear();
                 JArray jsonArray = (JArray)jsonToken["uKnots"];
                 foreach (JToken item in jsonArray) {
-                    double jsonDblValue = (double)item;
-                    this.UKnots.Add(jsonDblValue);
+                    this.UKnots.Add((double)item);
                 }
                 this.VKnots.Clear();
                 jsonArray = (JArray)jsonToken["vKnots"];
                 foreach(JToken item in jsonArray) {
-                    double jsonDblValue = (double)item;
-                    this.VKnots.Add(jsonDblValue);
+                    this.VKnots.Add((double)item);
                 }
                 this.ControlPoints.Clear();
                 jsonArray = (JArray)jsonToken["controlPoints"];
@@ -190,8 +188,7 @@ namespace Autodesk.GeometryPrimitives.Dynamo.Geometry
                 this.Weights.Clear();
                 if (jsonToken["weights"] is JArray weightsArray) {
                     foreach (JToken item in weightsArray) {
-                        double jsonDblValue = (double)item;
-                        this.Weights.Add(jsonDblValue);
+                        this.Weights.Add((double)item);
                     }
                 }
                 this.userURange = !IsDefaultURange;
